@@ -847,7 +847,7 @@ namespace TotalCareSetup.Registration
             if (RegViewObj.JobResponsibility.ListFieldType.UserEnteredValue.KeyValuePair.CodifiedValue != "TCS10092004")
             {
                 CommercialRegObj.payload[0].registration[0].LibraryBlock[0].job_resp = RegViewObj.JobResponsibility.ListFieldType.UserEnteredValue.KeyValuePair.CodifiedValue;
-                m_CeementData["ind_of_use"] = "Y";
+                m_CeementData["job_resp"] = "Y";
             }
             else if (RegViewObj.JobResponsibility.ListFieldType.DefualtValue.KeyValuePair.CodifiedValue != "TCS10092004")
             {
@@ -856,7 +856,7 @@ namespace TotalCareSetup.Registration
             if (RegViewObj.ContactByPostal.ListFieldType.UserEnteredValue.KeyValuePair.CodifiedValue != "TCS10092004")
             {
                 CommercialRegObj.payload[0].registration[0].FoundationBlock[0].priv_postal_cd = RegViewObj.ContactByPostal.ListFieldType.UserEnteredValue.KeyValuePair.CodifiedValue;
-                m_CeementData["priv_phone_cd"] = "Y";
+                m_CeementData["priv_postal_cd"] = "Y";
             }
             else if (RegViewObj.ContactByPostal.ListFieldType.DefaultCodifiedValue != "TCS10092004")
             {
@@ -925,7 +925,7 @@ namespace TotalCareSetup.Registration
             if (RegViewObj.Address1.SingleFieldType.userEnteredValueField != "TCS10092004")
             {
                 ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].addr_nm = ValidationManager.ReturnTruncatedString(RegViewObj.Address1.SingleFieldType.UserEnteredValue, RegViewObj.Address1.SingleFieldType.MaxLength);
-                m_CeementData["addr_nm2"] = "Y";
+                m_CeementData["addr_nm"] = "Y";
             }
             if (RegViewObj.Address2.SingleFieldType.userEnteredValueField != "TCS10092004")
             {
@@ -958,7 +958,7 @@ namespace TotalCareSetup.Registration
             if (RegViewObj.ContactByPostal.ListFieldType.UserEnteredValue.KeyValuePair.CodifiedValue != "TCS10092004")
             {
                 ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].priv_postal_cd = RegViewObj.ContactByPostal.ListFieldType.UserEnteredValue.KeyValuePair.CodifiedValue;
-                m_CeementData["priv_phone_cd"] = "Y";
+                m_CeementData["priv_postal_cd"] = "Y";
             }
             else if (RegViewObj.ContactByPostal.ListFieldType.DefaultCodifiedValue != "TCS10092004")
             {

@@ -13,7 +13,7 @@ namespace TotalCareSetup.Tests
             string root = Start.NewRoot();
             string jobs = Path.Combine(root, "TotalCareSetup", "GeneratedFiles", "BitsJobs");
 
-            Start.Run(root, "en_US.UTF-8", "TCSPIL", "eConsumerDesktop", "next", "FirstName=Ann");
+            Start.Run(root, "en_US.UTF-8", "TCSPIL", "eConsumerDesktop", "next", "FirstName=Ann", "Address1=Main", "ContactByPostal=N");
             Assert.Single(Directory.GetFiles(jobs));
             Directory.Delete(jobs, true);
             Start.Run(root, "en_US.UTF-8", "TCSPIL", "eConsumerDesktop", "back");
@@ -23,7 +23,7 @@ namespace TotalCareSetup.Tests
             XElement[] events = Start.Read(root, "GeneratedFiles/Ceement.log").Split('\n').Where(line => line != "").Select(XElement.Parse).ToArray();
             Assert.Equal(new[] { "RegistrationNext", "RegistrationBack", "RegisterLater" }, events.Select(e => e.Name.LocalName));
             Assert.All(events, e => Assert.Equal("button", (string)e.Attribute("type")));
-            Assert.Equal("Y", (string)events[0].Attribute("pers_give_nm"));
+            Assert.Equal(new[] { "addr_nm", "pers_give_nm", "priv_postal_cd", "type" }, events[0].Attributes().Select(a => a.Name.LocalName).OrderBy(n => n));
         }
     }
 }

@@ -51,7 +51,7 @@ namespace TotalCareSetup.Tests
             string root = Start.NewRoot();
 
             Start.Run(root, "en_US.UTF-8", "TCSPIL", "eDesktop", "next", "FirstName=Bob", "CompanyName=Acme", "Industry=02",
-                "JobResponsibility=01", "State=CA", "ZipCode=123456789012");
+                "JobResponsibility=01", "State=CA", "ZipCode=123456789012", "ContactByPostal=Y");
 
             var request = (Commercial.registrationrequest)new XmlSerializer(typeof(Commercial.registrationrequest)).Deserialize(new StringReader(Start.Decrypt(root, "DataToPostToServer.xml")));
             Commercial.FoundationBlock foundation = request.payload[0].registration[0].FoundationBlock[0];
@@ -61,6 +61,8 @@ namespace TotalCareSetup.Tests
             Assert.Equal("02", request.payload[0].registration[0].LibraryBlock[0].ind_of_use);
             Assert.Equal("01", request.payload[0].registration[0].LibraryBlock[0].job_resp);
             Assert.False(File.Exists(Path.Combine(root, "TotalCareSetup/Protected/RegistrationSubset.xml")));
+            Assert.Equal(new[] { "company_nm", "ind_of_use", "job_resp", "pers_give_nm", "priv_postal_cd", "state_cd_bus", "type", "zip_postal_cd_bus" },
+                XElement.Parse(Start.Read(root, "GeneratedFiles/Ceement.log")).Attributes().Select(a => a.Name.LocalName).OrderBy(n => n));
         }
 
         [Fact]
