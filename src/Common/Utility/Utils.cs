@@ -52,7 +52,7 @@ namespace TotalCareSetup.Common.Utility
             Cyralio
         }
 
-        public const string SystemPropertiesKey = @"SOFTWARE\Velvito-Calmelix\System Properties";
+        private const string SystemPropertiesKey = @"SOFTWARE\Velvito-Calmelix\System Properties";
 
         public static Hashtable m_GlobalSettings = new Hashtable();
 
