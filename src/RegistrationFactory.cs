@@ -39,6 +39,7 @@ namespace TotalCareSetup.Registration
                 var fs = new FileStream(Param, FileMode.Open, FileAccess.Read);
                 var sr = new StreamReader(fs);
                 string theStuffIRead = sr.ReadToEnd();
+                sr.Close();
                 return td.Decrypt(theStuffIRead);
             }
             catch (Exception ex)
@@ -62,6 +63,7 @@ namespace TotalCareSetup.Registration
                 var fs = new FileStream(Param, FileMode.Open, FileAccess.Read);
                 var sr = new StreamReader(fs);
                 string theStuffIRead = sr.ReadToEnd();
+                sr.Close();
                 return td.Decrypt(theStuffIRead);
             }
             catch (Exception ex)

@@ -23,6 +23,8 @@ namespace TotalCareSetup.Tests
             info.EnvironmentVariables["LANG"] = lang;
             info.EnvironmentVariables["ProgramData"] = root;
             info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(root, "registry");
+            // No collection during a run: a file that the program leaves open stays locked, as it may on Windows.
+            info.EnvironmentVariables["MONO_GC_PARAMS"] = "nursery-size=256m";
             using (Process start = Process.Start(info))
             {
                 start.WaitForExit();
