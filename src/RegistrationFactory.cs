@@ -46,7 +46,7 @@ namespace TotalCareSetup.Registration
             {
                 CommonLog.AddLogRecord(ex, ex.Message);
             }
-            return null;
+            return "";
         }
 
         private string TripleDesCipherEncoder(string Param, bool Encrypt, byte[] newKey, byte[] newIv)
@@ -155,6 +155,7 @@ namespace TotalCareSetup.Registration
                 catch (Exception ex)
                 {
                     CommonLog.AddLogRecord(ex, "Exception caught while deserializing consumer registration.");
+                    return;
                 }
                 TotalCareSetup.Registration.ServerFormConsumer.registrationrequest ConsumerRegObj = GetDataToPostToServer();
                 string AppID = GetAppID();
@@ -571,6 +572,7 @@ namespace TotalCareSetup.Registration
             catch (Exception ex)
             {
                 CommonLog.AddLogRecord(ex, "Exception caught while deserializing consumer registration.");
+                return null;
             }
             return theData;
         }

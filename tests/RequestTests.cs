@@ -46,6 +46,24 @@ namespace TotalCareSetup.Tests
         }
 
         [Fact]
+        public void AGeneratedFileThatCannotBeReadIsLoggedAndTheRunGoesOn()
+        {
+            string root = Start.NewRoot();
+            Directory.CreateDirectory(Path.Combine(root, "TotalCareSetup/GeneratedFiles"));
+            File.WriteAllText(Path.Combine(root, "TotalCareSetup/GeneratedFiles/DataToPostToServer.xml"), "not encrypted");
+
+            Start.Run(root, "en_US.UTF-8", "Item14TCSRichText", "eConsumerNotebook", "later");
+
+            var request = (Consumer.registrationrequest)ConsumerRequest.Deserialize(new StringReader(Start.Decrypt(root, "DataToPostToServer.xml")));
+            Assert.Equal("310", request.header[0].source[0].app_id);
+
+            File.WriteAllText(Path.Combine(root, "TotalCareSetup/GeneratedFiles/ServerFormConsumer.xml"), "not encrypted");
+            Start.Run(root, "en_US.UTF-8", "TCSPIL", "eConsumerNotebook", "later");
+
+            Assert.Contains("Exception caught while deserializing consumer registration.", Start.Read(root, "GeneratedFiles/TCSLog.txt"));
+        }
+
+        [Fact]
         public void TheCommercialRequestHoldsTheBusinessFields()
         {
             string root = Start.NewRoot();
