@@ -582,7 +582,7 @@ namespace TotalCareSetup.Registration
             string CompareDate = null;
             var userCI = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
-            CompareDate = string.Format("{0:MM-dd-yyyy hh:mm:ss}", System.DateTime.Now);
+            CompareDate = string.Format("{0:MM-dd-yyyy HH:mm:ss}", System.DateTime.Now);
             Thread.CurrentThread.CurrentCulture = userCI;
             XmlSerializer mySerializer = null;
             if (DetectPlatform() == 0)

@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -37,6 +39,7 @@ namespace TotalCareSetup.Tests
             Assert.Equal("02", request.payload[0].registration[0].LibraryBlock[0].pur_loc1);
             Assert.Equal("en", request.payload[0].registration[0].LibraryBlock[0].lang_code);
             Assert.Equal("OFFER42", custom.ProductOfferSubBlock[0].product_offer_id);
+            Assert.InRange(DateTime.ParseExact(foundation.product_create_dt, "MM-dd-yyyy HH:mm:ss", CultureInfo.InvariantCulture), DateTime.Now.AddMinutes(-5), DateTime.Now);
             Assert.Equal("001", custom.BrandingSubBlock[0].brand);
 
             Assert.True(File.Exists(Path.Combine(root, "TotalCareSetup/Protected/RegistrationSubset.xml")));
