@@ -735,6 +735,7 @@ namespace TotalCareSetup.Registration
                         //add registry key regvalueSubsetInfo
                         RegistryKey hpPersonalizationkey = Registry.LocalMachine.OpenSubKey(TotalCareSetup.Common.Utility.Properties.Settings.Default.RegKeyHPSetup, true);
                         hpPersonalizationkey.SetValue(TotalCareSetup.Common.Utility.Properties.Settings.Default.RegValueSubsetInfo, regsubsetpath);
+                        hpPersonalizationkey.Close();
                         CommonLog.AddLogRecord("Added registry RegValueSubsetInfo value: " + regsubsetpath);
                     }
                     catch (Exception e)
