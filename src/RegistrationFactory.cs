@@ -29,8 +29,8 @@ namespace TotalCareSetup.Registration
         {
             try
             {
-                var theIV = (byte[])TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.TripleDesCipherEncoderIV];
-                var theKey = (byte[])TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.TripleDesCipherEncoderKey];
+                var theIV = (byte[])Utils.m_GlobalSettings[Utils.eGlobalVariables.TripleDesCipherEncoderIV];
+                var theKey = (byte[])Utils.m_GlobalSettings[Utils.eGlobalVariables.TripleDesCipherEncoderKey];
                 var td = new CTripleDES(theKey, theIV);
                 if (Encrypt)
                 {
@@ -75,13 +75,13 @@ namespace TotalCareSetup.Registration
 
         private void CopyRegistrationDataFile()
         {
-            string generatedfilespath = (string)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.GeneratedFileslocation];
+            string generatedfilespath = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.GeneratedFileslocation];
             if (!Directory.Exists(generatedfilespath))
             {
                 Directory.CreateDirectory(generatedfilespath);
             }
 
-            string modisdatapath = (string)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.DataFileslocation];
+            string modisdatapath = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.DataFileslocation];
             try
             {
                 if (File.Exists(generatedfilespath + @"\ServerFormConsumer.xml") == false)
@@ -143,21 +143,21 @@ namespace TotalCareSetup.Registration
             XmlSerializer mySerializer = null;
             if (DetectPlatform() == 0)
             {
-                m_ConsumerRegObj = new TotalCareSetup.Registration.ServerFormConsumer.registrationrequest();
+                m_ConsumerRegObj = new ServerFormConsumer.registrationrequest();
                 mySerializer = new XmlSerializer(m_ConsumerRegObj.GetType());
-                var lf = (string)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.GeneratedFileslocation];
+                var lf = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.GeneratedFileslocation];
                 lf += @"\ServerFormConsumer.xml";
                 var myReader = new StringReader(TripleDesCipherEncoder(lf, false));
                 try
                 {
-                    m_ConsumerRegObj = (TotalCareSetup.Registration.ServerFormConsumer.registrationrequest)mySerializer.Deserialize(myReader);
+                    m_ConsumerRegObj = (ServerFormConsumer.registrationrequest)mySerializer.Deserialize(myReader);
                 }
                 catch (Exception ex)
                 {
                     CommonLog.AddLogRecord(ex, "Exception caught while deserializing consumer registration.");
                     return;
                 }
-                TotalCareSetup.Registration.ServerFormConsumer.registrationrequest ConsumerRegObj = GetDataToPostToServer();
+                ServerFormConsumer.registrationrequest ConsumerRegObj = GetDataToPostToServer();
                 string AppID = GetAppID();
                 if (AppID != "")
                 {
@@ -173,19 +173,19 @@ namespace TotalCareSetup.Registration
                 }
                 if (ConsumerRegObj != null && ConsumerRegObj.payload != null && ConsumerRegObj.payload[0].registration[0].CustomBlock[0].ExtendedRegistrationSubBlock[0].born_on_dt != "")
                 {
-                    TotalCareSetup.Common.Utility.Utils.BornDate = ConvertDateTime(StandardizeStringDate(ConsumerRegObj.payload[0].registration[0].CustomBlock[0].ExtendedRegistrationSubBlock[0].born_on_dt));
+                    Utils.BornDate = ConvertDateTime(StandardizeStringDate(ConsumerRegObj.payload[0].registration[0].CustomBlock[0].ExtendedRegistrationSubBlock[0].born_on_dt));
                 }
             }
             else
             {
-                m_CommercialRegObj = new TotalCareSetup.Registration.ServerFormCommercial.registrationrequest();
+                m_CommercialRegObj = new ServerFormCommercial.registrationrequest();
                 mySerializer = new XmlSerializer(m_CommercialRegObj.GetType());
-                var lf = (string)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.GeneratedFileslocation];
+                var lf = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.GeneratedFileslocation];
                 lf += @"\ServerFormCommercial.xml";
                 var myReader = new StringReader(TripleDesCipherEncoder(lf, false));
                 try
                 {
-                    m_CommercialRegObj = (TotalCareSetup.Registration.ServerFormCommercial.registrationrequest)mySerializer.Deserialize(myReader);
+                    m_CommercialRegObj = (ServerFormCommercial.registrationrequest)mySerializer.Deserialize(myReader);
                     m_CommercialRegObj.header[0].source[0].app_id = GetAppID();
                 }
                 catch (Exception ex)
@@ -201,7 +201,7 @@ namespace TotalCareSetup.Registration
             {
                 if (ShowPage)
                 {
-                    var thePlatform = (Utils.ePlatform)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.AppPlatform];
+                    var thePlatform = (Utils.ePlatform)Utils.m_GlobalSettings[Utils.eGlobalVariables.AppPlatform];
                     switch (thePlatform)
                     {
                         case Utils.ePlatform.eDesktop:
@@ -219,7 +219,7 @@ namespace TotalCareSetup.Registration
                     {
                         PersistRegistrationData(Form);
                     }
-                    var RegConfirmation = Path.Combine(System.Environment.ExpandEnvironmentVariables(TotalCareSetup.Common.Utility.Properties.Settings.Default.PathRegData), "RegConfirmation.xml");
+                    var RegConfirmation = Path.Combine(Environment.ExpandEnvironmentVariables(Tcs.Properties.Settings.Default.PathRegData), "RegConfirmation.xml");
                     if (m_SendData && !File.Exists(RegConfirmation))
                     {
                         try
@@ -249,8 +249,8 @@ namespace TotalCareSetup.Registration
         {
             try
             {
-                var theMode = (Utils.eAPPLAUNCHMODES)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.AppLaunchMode];
-                var thePlatform = (Utils.ePlatform)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.AppPlatform];
+                var theMode = (Utils.eAPPLAUNCHMODES)Utils.m_GlobalSettings[Utils.eGlobalVariables.AppLaunchMode];
+                var thePlatform = (Utils.ePlatform)Utils.m_GlobalSettings[Utils.eGlobalVariables.AppPlatform];
                 switch (thePlatform)
                 {
                     case Utils.ePlatform.eNotebook:
@@ -276,7 +276,7 @@ namespace TotalCareSetup.Registration
 
         private int DetectPlatform()
         {
-            var thePlatform = (Utils.ePlatform)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.AppPlatform];
+            var thePlatform = (Utils.ePlatform)Utils.m_GlobalSettings[Utils.eGlobalVariables.AppPlatform];
             switch (thePlatform)
             {
                 case Utils.ePlatform.eDesktop:
@@ -295,9 +295,9 @@ namespace TotalCareSetup.Registration
         {
             try
             {
-                var theMode = (Utils.eAPPLAUNCHMODES)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.AppLaunchMode];
-                var thePlatform = (Utils.ePlatform)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.AppPlatform];
-                var IsReminder = (Utils.eReminder)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.IsReminder];
+                var theMode = (Utils.eAPPLAUNCHMODES)Utils.m_GlobalSettings[Utils.eGlobalVariables.AppLaunchMode];
+                var thePlatform = (Utils.ePlatform)Utils.m_GlobalSettings[Utils.eGlobalVariables.AppPlatform];
+                var IsReminder = (Utils.eReminder)Utils.m_GlobalSettings[Utils.eGlobalVariables.IsReminder];
                 if (theMode == Utils.eAPPLAUNCHMODES.Item14TCSRichText && IsReminder != Utils.eReminder.Yes)
                 {
                     return "";
@@ -405,9 +405,9 @@ namespace TotalCareSetup.Registration
             }
             else
             {
-                if (m_RegForm.Country.ListFieldType.defaultCodifiedValueField.ToUpper() != (TotalCareSetup.Common.Utility.Utils.TwoLetterCountryCode.ToUpper()))
+                if (m_RegForm.Country.ListFieldType.defaultCodifiedValueField.ToUpper() != Utils.TwoLetterCountryCode.ToUpper())
                 {
-                    string cc = TotalCareSetup.Common.Utility.Utils.TwoLetterCountryCode.ToUpper();
+                    string cc = Utils.TwoLetterCountryCode.ToUpper();
                     var kp = Array.Find(m_RegForm.Country.ListFieldType.List, kv =>
                              {
                                  if (kv.codifiedValueField.ToUpper() == cc)
@@ -435,7 +435,7 @@ namespace TotalCareSetup.Registration
                     m_CeementData = new Hashtable();
                     XmlSerializer mySerializer = null;
                     mySerializer = new XmlSerializer(m_RegForm.GetType());
-                    var lf = (string)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.GeneratedFileslocation];
+                    var lf = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.GeneratedFileslocation];
                     lf += @"\RegistrationForm.xml";
                     var myReader = new StringReader(TripleDesCipherEncoder(lf, false));
                     try
@@ -452,34 +452,34 @@ namespace TotalCareSetup.Registration
             }
         }
 
-        private TotalCareSetup.Registration.ServerFormConsumer.registrationrequest ConsumerRegObj
+        private ServerFormConsumer.registrationrequest ConsumerRegObj
         {
             get
             {
                 if (m_ConsumerRegObj == null)
                 {
 
-                    string theXmlPath = (string)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.GeneratedFileslocation] + @"\ConsumerReg.xml";
-                    m_ConsumerRegObj = new TotalCareSetup.Registration.ServerFormConsumer.registrationrequest();
+                    string theXmlPath = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.GeneratedFileslocation] + @"\ConsumerReg.xml";
+                    m_ConsumerRegObj = new ServerFormConsumer.registrationrequest();
                     var mySerializer = new XmlSerializer(m_ConsumerRegObj.GetType());
                     var myReader = new StringReader(TripleDesCipherEncoder(theXmlPath, false));
-                    m_ConsumerRegObj = (TotalCareSetup.Registration.ServerFormConsumer.registrationrequest)mySerializer.Deserialize(myReader);
+                    m_ConsumerRegObj = (ServerFormConsumer.registrationrequest)mySerializer.Deserialize(myReader);
                 }
                 return m_ConsumerRegObj;
             }
         }
 
-        private TotalCareSetup.Registration.ServerFormCommercial.registrationrequest CommercialRegObj
+        private ServerFormCommercial.registrationrequest CommercialRegObj
         {
             get
             {
                 if (m_CommercialRegObj == null)
                 {
-                    string theXmlPath = (string)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.GeneratedFileslocation] + @"\CommercialReg.xml";
-                    m_CommercialRegObj = new TotalCareSetup.Registration.ServerFormCommercial.registrationrequest();
+                    string theXmlPath = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.GeneratedFileslocation] + @"\CommercialReg.xml";
+                    m_CommercialRegObj = new ServerFormCommercial.registrationrequest();
                     var mySerializer = new XmlSerializer(m_CommercialRegObj.GetType());
                     var myReader = new StringReader(TripleDesCipherEncoder(theXmlPath, false));
-                    m_CommercialRegObj = (TotalCareSetup.Registration.ServerFormCommercial.registrationrequest)mySerializer.Deserialize(myReader);
+                    m_CommercialRegObj = (ServerFormCommercial.registrationrequest)mySerializer.Deserialize(myReader);
                 }
                 return m_CommercialRegObj;
             }
@@ -553,12 +553,12 @@ namespace TotalCareSetup.Registration
             return stringReturned;
         }
 
-        private TotalCareSetup.Registration.ServerFormConsumer.registrationrequest GetDataToPostToServer()
+        private ServerFormConsumer.registrationrequest GetDataToPostToServer()
         {
-            var theData = new TotalCareSetup.Registration.ServerFormConsumer.registrationrequest();
+            var theData = new ServerFormConsumer.registrationrequest();
             XmlSerializer mySerializer = null;
             mySerializer = new XmlSerializer(theData.GetType());
-            var lf = (string)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.GeneratedFileslocation];
+            var lf = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.GeneratedFileslocation];
             lf += @"\" + "DataToPostToServer.xml";
             if (!File.Exists(lf))
             {
@@ -567,7 +567,7 @@ namespace TotalCareSetup.Registration
             var myReader = new StringReader(TripleDesCipherEncoder(lf, false));
             try
             {
-                theData = (TotalCareSetup.Registration.ServerFormConsumer.registrationrequest)mySerializer.Deserialize(myReader);
+                theData = (ServerFormConsumer.registrationrequest)mySerializer.Deserialize(myReader);
             }
             catch (Exception ex)
             {
@@ -582,20 +582,20 @@ namespace TotalCareSetup.Registration
             string CompareDate = null;
             var userCI = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
-            CompareDate = string.Format("{0:MM-dd-yyyy HH:mm:ss}", System.DateTime.Now);
+            CompareDate = string.Format("{0:MM-dd-yyyy HH:mm:ss}", DateTime.Now);
             Thread.CurrentThread.CurrentCulture = userCI;
             XmlSerializer mySerializer = null;
             if (DetectPlatform() == 0)
             {
-                var theData = new TotalCareSetup.Registration.ServerFormConsumer.registrationrequest();
+                var theData = new ServerFormConsumer.registrationrequest();
                 mySerializer = new XmlSerializer(theData.GetType());
                 var myReader = new StringReader(XML);
-                theData = (TotalCareSetup.Registration.ServerFormConsumer.registrationrequest)mySerializer.Deserialize(myReader);
+                theData = (ServerFormConsumer.registrationrequest)mySerializer.Deserialize(myReader);
                 m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].product_create_dt = CompareDate;
                 m_ConsumerRegObj.payload[0].registration[0].CustomBlock[0].ProductOfferSubBlock[0].product_offer_id_creation_date = CompareDate;
-                m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].model_id = EnforceLengthModelId(theData.payload[0].registration[0].FoundationBlock[0].model_id, TotalCareSetup.RegistrationView.RegistrationSettings.Default.model_id_len);
-                m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].prod_serial_id = EnforceLengthSerialId(theData.payload[0].registration[0].FoundationBlock[0].prod_serial_id, TotalCareSetup.RegistrationView.RegistrationSettings.Default.prod_serial_id_len);
-                m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].tele_country_access_cd = ValidationManager.ReturnAppropiateString(theData.payload[0].registration[0].FoundationBlock[0].tele_country_access_cd, TotalCareSetup.RegistrationView.RegistrationSettings.Default.tele_country_access_cd_len, "NULL");
+                m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].model_id = EnforceLengthModelId(theData.payload[0].registration[0].FoundationBlock[0].model_id, RegistrationSettings.Default.model_id_len);
+                m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].prod_serial_id = EnforceLengthSerialId(theData.payload[0].registration[0].FoundationBlock[0].prod_serial_id, RegistrationSettings.Default.prod_serial_id_len);
+                m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].tele_country_access_cd = ValidationManager.ReturnAppropiateString(theData.payload[0].registration[0].FoundationBlock[0].tele_country_access_cd, RegistrationSettings.Default.tele_country_access_cd_len, "NULL");
                 string mappingvalue = Utils.ReMapAttributeToSendToServer("lang_code", Utils.Locale);
                 m_ConsumerRegObj.payload[0].registration[0].LibraryBlock[0].lang_code = mappingvalue.Equals("") ? theData.payload[0].registration[0].LibraryBlock[0].lang_code : mappingvalue;
                 m_ConsumerRegObj.payload[0].registration[0].LibraryBlock[0].operating_system = theData.payload[0].registration[0].LibraryBlock[0].operating_system;
@@ -608,14 +608,14 @@ namespace TotalCareSetup.Registration
             }
             else
             {
-                var theData = new TotalCareSetup.Registration.ServerFormCommercial.registrationrequest();
+                var theData = new ServerFormCommercial.registrationrequest();
                 mySerializer = new XmlSerializer(theData.GetType());
                 var myReader = new StringReader(XML);
-                theData = (TotalCareSetup.Registration.ServerFormCommercial.registrationrequest)mySerializer.Deserialize(myReader);
+                theData = (ServerFormCommercial.registrationrequest)mySerializer.Deserialize(myReader);
                 m_CommercialRegObj.payload[0].registration[0].FoundationBlock[0].product_create_dt = CompareDate;
                 m_CommercialRegObj.payload[0].registration[0].FoundationBlock[0].model_id = theData.payload[0].registration[0].FoundationBlock[0].model_id;
                 m_CommercialRegObj.payload[0].registration[0].FoundationBlock[0].prod_serial_id = theData.payload[0].registration[0].FoundationBlock[0].prod_serial_id;
-                m_CommercialRegObj.payload[0].registration[0].FoundationBlock[0].tele_country_access_cd_bus = ValidationManager.ReturnAppropiateString(theData.payload[0].registration[0].FoundationBlock[0].tele_country_access_cd_bus, TotalCareSetup.RegistrationView.RegistrationSettings.Default.tele_country_access_cd_len, "NULL");
+                m_CommercialRegObj.payload[0].registration[0].FoundationBlock[0].tele_country_access_cd_bus = ValidationManager.ReturnAppropiateString(theData.payload[0].registration[0].FoundationBlock[0].tele_country_access_cd_bus, RegistrationSettings.Default.tele_country_access_cd_len, "NULL");
                 m_CommercialRegObj.payload[0].registration[0].LibraryBlock[0].lang_code = theData.payload[0].registration[0].LibraryBlock[0].lang_code;
                 m_CommercialRegObj.payload[0].registration[0].LibraryBlock[0].operating_system = theData.payload[0].registration[0].LibraryBlock[0].operating_system;
                 m_CommercialRegObj.payload[0].registration[0].LibraryBlock[0].operating_system_2 = theData.payload[0].registration[0].LibraryBlock[0].operating_system_2;
@@ -631,7 +631,7 @@ namespace TotalCareSetup.Registration
         {
             try
             {
-                string theSPID = (string)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.RegistrationOfferID];
+                string theSPID = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.RegistrationOfferID];
                 return theSPID;
             }
             catch (Exception e)
@@ -668,7 +668,7 @@ namespace TotalCareSetup.Registration
                 XmlSerializer mySerializer = null;
                 FileStream myFileStream = null;
                 mySerializer = new XmlSerializer(Form.GetType());
-                var lf = (string)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.GeneratedFileslocation];
+                var lf = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.GeneratedFileslocation];
                 lf += @"\" + "RegistrationForm.xml";
                 myFileStream = new FileStream(lf, FileMode.Create, FileAccess.Write);
                 var m_sw = new StreamWriter(myFileStream);
@@ -679,7 +679,7 @@ namespace TotalCareSetup.Registration
                 m_sw.Write(encrypted);
                 m_sw.Close();
                 myFileStream.Close();
-                lf = (string)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.GeneratedFileslocation];
+                lf = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.GeneratedFileslocation];
                 lf += @"\" + "DataToPostToServer.xml";
                 myFileStream = new FileStream(lf, FileMode.Create, FileAccess.Write);
                 m_sw = new StreamWriter(myFileStream);
@@ -708,7 +708,7 @@ namespace TotalCareSetup.Registration
                         XmlSerializer regsubsetseria = null;
                         FileStream regsubsetFilestream = null;
                         regsubsetseria = new XmlSerializer(test.GetType());
-                        string regsubsetpath = (string)TotalCareSetup.Common.Utility.Utils.m_GlobalSettings[TotalCareSetup.Common.Utility.Utils.eGlobalVariables.ApplicationDataDirectoryProtected];
+                        string regsubsetpath = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.ApplicationDataDirectoryProtected];
                         regsubsetpath += @"\" + "RegistrationSubset.xml";
                         regsubsetFilestream = new FileStream(regsubsetpath, FileMode.Create, FileAccess.Write);
                         StreamWriter sw = new StreamWriter(regsubsetFilestream, System.Text.Encoding.UTF8);
@@ -733,8 +733,8 @@ namespace TotalCareSetup.Registration
 
                         CommonLog.AddLogRecord("RegistrationSubset.xml is generated.");
                         //add registry key regvalueSubsetInfo
-                        RegistryKey hpPersonalizationkey = Registry.LocalMachine.OpenSubKey(TotalCareSetup.Common.Utility.Properties.Settings.Default.RegKeyHPSetup, true);
-                        hpPersonalizationkey.SetValue(TotalCareSetup.Common.Utility.Properties.Settings.Default.RegValueSubsetInfo, regsubsetpath);
+                        RegistryKey hpPersonalizationkey = Registry.LocalMachine.OpenSubKey(Tcs.Properties.Settings.Default.RegKeyHPSetup, true);
+                        hpPersonalizationkey.SetValue(Tcs.Properties.Settings.Default.RegValueSubsetInfo, regsubsetpath);
                         hpPersonalizationkey.Close();
                         CommonLog.AddLogRecord("Added registry RegValueSubsetInfo value: " + regsubsetpath);
                     }
@@ -1032,7 +1032,7 @@ namespace TotalCareSetup.Registration
 
             if ((RegViewObj.PhoneIsMobile != null) && RegViewObj.PhoneIsMobile.ListFieldType.UserEnteredValue.KeyValuePair.CodifiedValue == "Y")
             {
-                m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].mobile_country_access_cd = ValidationManager.ReturnAppropiateString(m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].tele_country_access_cd, TotalCareSetup.RegistrationView.RegistrationSettings.Default.tele_country_access_cd_len, "NULL");
+                m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].mobile_country_access_cd = ValidationManager.ReturnAppropiateString(m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].tele_country_access_cd, RegistrationSettings.Default.tele_country_access_cd_len, "NULL");
                 m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].mobile_phone_nr = m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].tele_phone_nr;
             }
             if (RegViewObj.PurchaseLocation.ListFieldType.showInUIField != "Collapsed")
@@ -1196,8 +1196,8 @@ namespace TotalCareSetup.Registration
         }
 
         private static RegistrationFactory _Singleton;
-        private static TotalCareSetup.Registration.ServerFormConsumer.registrationrequest m_ConsumerRegObj;
-        private static TotalCareSetup.Registration.ServerFormCommercial.registrationrequest m_CommercialRegObj;
+        private static ServerFormConsumer.registrationrequest m_ConsumerRegObj;
+        private static ServerFormCommercial.registrationrequest m_CommercialRegObj;
         private static RegistrationForm m_RegForm;
         private static Hashtable m_CeementData;
         private static bool m_SendData = false;
