@@ -53,9 +53,7 @@ namespace TotalCareSetup.Registration
         {
             try
             {
-                var theIV = newIv;
-                var theKey = newKey;
-                var td = new CTripleDES(theKey, theIV);
+                var td = new CTripleDES(newKey, newIv);
                 if (Encrypt)
                 {
                     return td.Encrypt(Param);
@@ -140,11 +138,10 @@ namespace TotalCareSetup.Registration
         {
             CopyRegistrationDataFile();
             Application.Current.Exit += Finish;
-            XmlSerializer mySerializer = null;
             if (DetectPlatform() == 0)
             {
                 m_ConsumerRegObj = new ServerFormConsumer.registrationrequest();
-                mySerializer = new XmlSerializer(m_ConsumerRegObj.GetType());
+                var mySerializer = new XmlSerializer(m_ConsumerRegObj.GetType());
                 var lf = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.GeneratedFileslocation];
                 lf += @"\ServerFormConsumer.xml";
                 var myReader = new StringReader(TripleDesCipherEncoder(lf, false));
@@ -179,7 +176,7 @@ namespace TotalCareSetup.Registration
             else
             {
                 m_CommercialRegObj = new ServerFormCommercial.registrationrequest();
-                mySerializer = new XmlSerializer(m_CommercialRegObj.GetType());
+                var mySerializer = new XmlSerializer(m_CommercialRegObj.GetType());
                 var lf = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.GeneratedFileslocation];
                 lf += @"\ServerFormCommercial.xml";
                 var myReader = new StringReader(TripleDesCipherEncoder(lf, false));
@@ -249,7 +246,6 @@ namespace TotalCareSetup.Registration
         {
             try
             {
-                var theMode = (Utils.eAPPLAUNCHMODES)Utils.m_GlobalSettings[Utils.eGlobalVariables.AppLaunchMode];
                 var thePlatform = (Utils.ePlatform)Utils.m_GlobalSettings[Utils.eGlobalVariables.AppPlatform];
                 switch (thePlatform)
                 {
@@ -433,8 +429,7 @@ namespace TotalCareSetup.Registration
                 {
                     m_RegForm = new RegistrationForm();
                     m_CeementData = new Hashtable();
-                    XmlSerializer mySerializer = null;
-                    mySerializer = new XmlSerializer(m_RegForm.GetType());
+                    var mySerializer = new XmlSerializer(m_RegForm.GetType());
                     var lf = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.GeneratedFileslocation];
                     lf += @"\RegistrationForm.xml";
                     var myReader = new StringReader(TripleDesCipherEncoder(lf, false));
@@ -556,8 +551,7 @@ namespace TotalCareSetup.Registration
         private ServerFormConsumer.registrationrequest GetDataToPostToServer()
         {
             var theData = new ServerFormConsumer.registrationrequest();
-            XmlSerializer mySerializer = null;
-            mySerializer = new XmlSerializer(theData.GetType());
+            var mySerializer = new XmlSerializer(theData.GetType());
             var lf = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.GeneratedFileslocation];
             lf += @"\" + "DataToPostToServer.xml";
             if (!File.Exists(lf))
@@ -579,16 +573,14 @@ namespace TotalCareSetup.Registration
 
         private void MergeSystemInfo(string XML)
         {
-            string CompareDate = null;
             var userCI = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
-            CompareDate = string.Format("{0:MM-dd-yyyy HH:mm:ss}", DateTime.Now);
+            string CompareDate = string.Format("{0:MM-dd-yyyy HH:mm:ss}", DateTime.Now);
             Thread.CurrentThread.CurrentCulture = userCI;
-            XmlSerializer mySerializer = null;
             if (DetectPlatform() == 0)
             {
                 var theData = new ServerFormConsumer.registrationrequest();
-                mySerializer = new XmlSerializer(theData.GetType());
+                var mySerializer = new XmlSerializer(theData.GetType());
                 var myReader = new StringReader(XML);
                 theData = (ServerFormConsumer.registrationrequest)mySerializer.Deserialize(myReader);
                 m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].product_create_dt = CompareDate;
@@ -609,7 +601,7 @@ namespace TotalCareSetup.Registration
             else
             {
                 var theData = new ServerFormCommercial.registrationrequest();
-                mySerializer = new XmlSerializer(theData.GetType());
+                var mySerializer = new XmlSerializer(theData.GetType());
                 var myReader = new StringReader(XML);
                 theData = (ServerFormCommercial.registrationrequest)mySerializer.Deserialize(myReader);
                 m_CommercialRegObj.payload[0].registration[0].FoundationBlock[0].product_create_dt = CompareDate;
@@ -631,8 +623,7 @@ namespace TotalCareSetup.Registration
         {
             try
             {
-                string theSPID = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.RegistrationOfferID];
-                return theSPID;
+                return (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.RegistrationOfferID];
             }
             catch (Exception e)
             {
@@ -665,12 +656,10 @@ namespace TotalCareSetup.Registration
         {
             try
             {
-                XmlSerializer mySerializer = null;
-                FileStream myFileStream = null;
-                mySerializer = new XmlSerializer(Form.GetType());
+                var mySerializer = new XmlSerializer(Form.GetType());
                 var lf = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.GeneratedFileslocation];
                 lf += @"\" + "RegistrationForm.xml";
-                myFileStream = new FileStream(lf, FileMode.Create, FileAccess.Write);
+                var myFileStream = new FileStream(lf, FileMode.Create, FileAccess.Write);
                 var m_sw = new StreamWriter(myFileStream);
                 var stringWriter = new StringWriter(new System.Text.StringBuilder());
                 mySerializer.Serialize(stringWriter, Form);
@@ -705,12 +694,10 @@ namespace TotalCareSetup.Registration
                         test.Email = m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].email_add_nm;
                         test.Country = m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].addr_country_cd;
 
-                        XmlSerializer regsubsetseria = null;
-                        FileStream regsubsetFilestream = null;
-                        regsubsetseria = new XmlSerializer(test.GetType());
+                        var regsubsetseria = new XmlSerializer(test.GetType());
                         string regsubsetpath = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.ApplicationDataDirectoryProtected];
                         regsubsetpath += @"\" + "RegistrationSubset.xml";
-                        regsubsetFilestream = new FileStream(regsubsetpath, FileMode.Create, FileAccess.Write);
+                        var regsubsetFilestream = new FileStream(regsubsetpath, FileMode.Create, FileAccess.Write);
                         StreamWriter sw = new StreamWriter(regsubsetFilestream, System.Text.Encoding.UTF8);
                         var ms = new MemoryStream();
                         var xw = new XmlTextWriter(ms, System.Text.Encoding.UTF8);
