@@ -38,9 +38,9 @@ namespace TotalCareSetup.Registration
                 }
                 var fs = new FileStream(Param, FileMode.Open, FileAccess.Read);
                 var sr = new StreamReader(fs);
-                string theStuffIRead = sr.ReadToEnd();
+                string cipherText = sr.ReadToEnd();
                 sr.Close();
-                return td.Decrypt(theStuffIRead);
+                return td.Decrypt(cipherText);
             }
             catch (Exception ex)
             {
@@ -60,9 +60,9 @@ namespace TotalCareSetup.Registration
                 }
                 var fs = new FileStream(Param, FileMode.Open, FileAccess.Read);
                 var sr = new StreamReader(fs);
-                string theStuffIRead = sr.ReadToEnd();
+                string cipherText = sr.ReadToEnd();
                 sr.Close();
-                return td.Decrypt(theStuffIRead);
+                return td.Decrypt(cipherText);
             }
             catch (Exception ex)
             {
@@ -660,18 +660,18 @@ namespace TotalCareSetup.Registration
                 var lf = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.GeneratedFileslocation];
                 lf += @"\" + "RegistrationForm.xml";
                 var myFileStream = new FileStream(lf, FileMode.Create, FileAccess.Write);
-                var m_sw = new StreamWriter(myFileStream);
+                var fileWriter = new StreamWriter(myFileStream);
                 var stringWriter = new StringWriter(new System.Text.StringBuilder());
                 mySerializer.Serialize(stringWriter, Form);
                 stringWriter.Flush();
                 var encrypted = TripleDesCipherEncoder(stringWriter.GetStringBuilder().ToString(), true);
-                m_sw.Write(encrypted);
-                m_sw.Close();
+                fileWriter.Write(encrypted);
+                fileWriter.Close();
                 myFileStream.Close();
                 lf = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.GeneratedFileslocation];
                 lf += @"\" + "DataToPostToServer.xml";
                 myFileStream = new FileStream(lf, FileMode.Create, FileAccess.Write);
-                m_sw = new StreamWriter(myFileStream);
+                fileWriter = new StreamWriter(myFileStream);
                 var m = new MemoryStream();
                 var xtw = new XmlTextWriter(m, System.Text.Encoding.UTF8);
                 string theOfferID = GetRegistrationOfferID();
@@ -688,13 +688,13 @@ namespace TotalCareSetup.Registration
                     // begin create RegistrationSubset.xml
                     try
                     {
-                        HPRegistration test = new HPRegistration();
-                        test.FirstName = m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].pers_give_nm;
-                        test.LastName = m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].pers_last_nm;
-                        test.Email = m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].email_add_nm;
-                        test.Country = m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].addr_country_cd;
+                        HPRegistration subset = new HPRegistration();
+                        subset.FirstName = m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].pers_give_nm;
+                        subset.LastName = m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].pers_last_nm;
+                        subset.Email = m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].email_add_nm;
+                        subset.Country = m_ConsumerRegObj.payload[0].registration[0].FoundationBlock[0].addr_country_cd;
 
-                        var regsubsetseria = new XmlSerializer(test.GetType());
+                        var subsetSerializer = new XmlSerializer(subset.GetType());
                         string regsubsetpath = (string)Utils.m_GlobalSettings[Utils.eGlobalVariables.ApplicationDataDirectoryProtected];
                         regsubsetpath += @"\" + "RegistrationSubset.xml";
                         var regsubsetFilestream = new FileStream(regsubsetpath, FileMode.Create, FileAccess.Write);
@@ -702,8 +702,8 @@ namespace TotalCareSetup.Registration
                         var ms = new MemoryStream();
                         var xw = new XmlTextWriter(ms, System.Text.Encoding.UTF8);
 
-                        // create xml and serialize test
-                        regsubsetseria.Serialize(xw, test);
+                        // create xml and serialize subset
+                        subsetSerializer.Serialize(xw, subset);
                         xw.Flush();
 
                         byte[] subsetkey = new byte[24]; // placeholder: 24-byte subset key
@@ -713,8 +713,8 @@ namespace TotalCareSetup.Registration
                         ms.Position = 0;
                         // read out subset string
                         var read = new StreamReader(ms);
-                        var stuff = TripleDesCipherEncoder(read.ReadToEnd(), true, subsetkey, subsetiv);
-                        sw.Write(stuff);
+                        var encryptedSubset = TripleDesCipherEncoder(read.ReadToEnd(), true, subsetkey, subsetiv);
+                        sw.Write(encryptedSubset);
                         sw.Close();
                         regsubsetFilestream.Close();
 
@@ -741,8 +741,8 @@ namespace TotalCareSetup.Registration
                 m.Position = 0;
                 var reader = new StreamReader(m);
                 encrypted = TripleDesCipherEncoder(reader.ReadToEnd(), true);
-                m_sw.Write(encrypted);
-                m_sw.Close();
+                fileWriter.Write(encrypted);
+                fileWriter.Close();
                 myFileStream.Close();
             }
             catch (Exception ex)
