@@ -60,6 +60,7 @@ namespace TotalCareSetup.Tests
             var request = (Consumer.registrationrequest)ConsumerRequest.Deserialize(new StringReader(Start.Decrypt(root, "DataToPostToServer.xml")));
             Assert.Equal("310", request.header[0].source[0].app_id);
 
+            File.Delete(Path.Combine(root, "TotalCareSetup/GeneratedFiles/TCSLog.txt"));
             File.WriteAllText(Path.Combine(root, "TotalCareSetup/GeneratedFiles/ServerFormConsumer.xml"), "not encrypted");
             Start.Run(root, "en_US.UTF-8", "TCSPIL", "eConsumerNotebook", "later");
 
